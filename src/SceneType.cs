@@ -1,0 +1,10 @@
+public enum SceneType
+{
+    MainMenu,
+    IntroScene,
+    GameLevel,
+    Froze,
+    Arrested,
+    GoodEnding,
+    BadEnding
+}
