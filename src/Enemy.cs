@@ -10,6 +10,7 @@ public class Enemy : NPC
     private Vector3 oldPos;
 
     private bool followingPlayer;
+    private bool arresting;
     private static bool spotted = false;
 
 
@@ -67,8 +68,8 @@ public class Enemy : NPC
             nextPoint = vision.playerTransform.position;
         }
 
-        // Arrest needs all three: within deadDistance, in sight and scarfOn.
-        if (Vector3.Distance(player.transform.position, transform.position) < deadDistance &&
+        // Arrest needs all three: within deadDistance, in sight and scarfOn. It starts only once.
+        if (!arresting && Vector3.Distance(player.transform.position, transform.position) < deadDistance &&
             vision.PlayerSpotted && player.scarfOn)
         {
             StartCoroutine(Arrested());
@@ -80,6 +81,7 @@ public class Enemy : NPC
     {
         // The game freezes, and the cover fills from 0 to 1 over one real second using unscaled
         // time.
+        arresting = true;
         Time.timeScale = 0f;
         UIManager uiManager = GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIManager>();
         Image coverImage = uiManager.coverImage;

@@ -71,6 +71,8 @@ public class GameManager : MonoBehaviour
     {
         Debug.Log("OnSceneLoaded: " + scene.name);
         Debug.Log(mode);
+        // An arrest or a pause froze time in the scene before; it runs again in this one.
+        Time.timeScale = 1f;
         // pause menu and game over screen should no longer be assigned due ti UI Manager script
         UIManagerObject = GameObject.FindGameObjectWithTag("UIManager");
         if (UIManagerObject != null)
