@@ -66,6 +66,11 @@ public class GameManager : MonoBehaviour
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
+    private void OnDisable()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
 
     private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
@@ -89,8 +94,8 @@ public class GameManager : MonoBehaviour
     void Update()
     {
         // Pause needs UIGamePaused, which is only assigned once a scene with a UIManager has
-        // loaded.
-        if (Input.GetKeyDown(KeyCode.Escape))
+        // loaded; elsewhere Escape does nothing.
+        if (Input.GetKeyDown(KeyCode.Escape) && UIGamePaused != null)
         {
             Pause(!paused);
         }
