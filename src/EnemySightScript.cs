@@ -35,12 +35,12 @@ public class EnemySightScript : MonoBehaviour
 
                 // Only colliders in mask are tested. The first one hit must be the object named
                 // "Player" (by name, not tag), so anything in between blocks sight.
-                RaycastHit2D info1 = Physics2D.Linecast(transform.position, playerTransform.position, mask);
+                RaycastHit2D hit = Physics2D.Linecast(transform.position, playerTransform.position, mask);
 
 
-                if (info1)
+                if (hit)
                 {
-                    if (info1.collider.name == "Player")
+                    if (hit.collider.name == "Player")
                     {
                         PlayerSpotted = true;
                     }
@@ -70,9 +70,9 @@ public class EnemySightScript : MonoBehaviour
     {
         Vector3 V = b - a;
         V.Normalize();
-        // 57.29578 converts radians to degrees, giving a result from 0 to 180. If a equals b, V is
+        // Rad2Deg converts radians to degrees, giving a result from 0 to 180. If a equals b, V is
         // zero and the angle comes out as 90.
-        float angle = 57.29578f * Mathf.Acos(Vector3.Dot(V, transform.right));
+        float angle = Mathf.Rad2Deg * Mathf.Acos(Vector3.Dot(V, transform.right));
         return angle;
     }
 }

@@ -281,6 +281,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float Rad2Deg = 57.29578f;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0f, 1f);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Acos(float f) => MathF.Acos(f);
