@@ -39,8 +39,8 @@ public class GameManager : MonoBehaviour
             gm = GetComponent<GameManager>();
         DontDestroyOnLoad(gameObject);
         
-        GameObject tmp = GameObject.FindGameObjectWithTag("GameController");
-        if (gameObject != tmp)
+        GameObject gameController = GameObject.FindGameObjectWithTag("GameController");
+        if (gameObject != gameController)
         {
             Destroy(gameObject);
         }
