@@ -18,8 +18,8 @@ public class Enemy : NPC
     [Range(0.5f, 4f)] 
     public float deadDistance = 1.5f;
 
-    private float t1 = 5f;
-    private float t2 = 0f;
+    private float nextVoiceTime = 5f;
+    private float voiceCooldown = 0f;
 
     private void OnTriggerEnter2D(Collider2D other)
     {
@@ -33,22 +33,23 @@ public class Enemy : NPC
 
     IEnumerator EnableSpotted()
     {
-        yield return new WaitForSeconds(t1);
+        yield return new WaitForSeconds(nextVoiceTime);
         spotted = false;
     }
 
     public override void Update()
     {
         base.Update(); //inherit this function from NPC class
-        // Chasing starts only while scarfOn is true. The voice gate needs Time.time past t1, which
-        // starts at 5. Because t2 is 0, after that every new chase start plays the line.
+        // Chasing starts only while scarfOn is true. The voice gate needs Time.time past
+        // nextVoiceTime, which starts at 5. Because voiceCooldown is 0, after that every new chase
+        // start plays the line.
         if (vision.PlayerSpotted && !followingPlayer && player.scarfOn)
         {
-            if (Time.time > t1)
+            if (Time.time > nextVoiceTime)
             {
                 AkSoundEngine.PostEvent("Play_Police_voice", gameObject);
                 
-                t1 = Time.time + t2;
+                nextVoiceTime = Time.time + voiceCooldown;
             }
 
             followingPlayer = true;
