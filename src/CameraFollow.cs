@@ -76,7 +76,7 @@ public class CameraFollow : MonoBehaviour
 
     public void Shake(float intensity=.1f,float decay=0.003f)
     {
-        originPosition = transform.position; ;
+        originPosition = transform.position;
         shake_intensity = intensity;
         shake_decay = decay;
     }
